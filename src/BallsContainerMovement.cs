@@ -5,8 +5,10 @@ public class BallsContainerMovement : MonoBehaviour
 {
     [Header(" Positionning ")]
     [SerializeField] float maxX;
+    [SerializeField] float unitsPerPixel;
 
     Vector3 firstPosition;
+    Vector3 firstMousePosition;
 
     // Start is called before the first frame update
     void Start()
@@ -17,7 +19,15 @@ public class BallsContainerMovement : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        
+        if(Input.GetMouseButtonDown(0))
+        {
+            firstMousePosition = Input.mousePosition;
+            StoreFirstPosition();
+        }
+        else if(Input.GetMouseButton(0))
+        {
+            Move((Input.mousePosition - firstMousePosition) * unitsPerPixel);
+        }
     }
 
     public void StoreFirstPosition()

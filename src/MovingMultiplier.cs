@@ -11,6 +11,7 @@ public class MovingMultiplier : Multiplier
     // Start is called before the first frame update
     void Start()
     {
+        base.Start();
         direction = 1;
     }
 

@@ -20,7 +20,7 @@ public class Multiplier : MonoBehaviour
     float timeToAcceptNewObjects = 0.2f;
 
     // Start is called before the first frame update
-    void Start()
+    protected void Start()
     {
         multiplierText.text = "x" + multiplier;
         bandSpriteRenderer.color = GetBandColor();
