@@ -157,7 +157,7 @@ public class GameTests
     [Theory]
     [InlineData(49, "Game over")]
     [InlineData(120, "Level complete: 2 stars")]
-    [InlineData(160, "Level complete: 3 stars")]
+    [InlineData(200, "Level complete: 3 stars")]
     public void BorderTakesStrayBallsAndStarsAreOnePerFiftyInTheFinalPickerAtMostThree(int total, string end)
     {
         Run("play", "click", "drag 300", "wait 5");
