@@ -10,6 +10,12 @@ public class GameManager : MonoBehaviour
         UIManager.onRetryButtonPressed += RetryLevel;
     }
 
+    void OnDestroy()
+    {
+        UIManager.onNextLevelButtonPressed -= SetNextLevel;
+        UIManager.onRetryButtonPressed -= RetryLevel;
+    }
+
     /// <summary>
     /// Each handler unsubscribes before reloading scene 0, since the static event would otherwise
     /// keep this destroyed object. Levels differ only through the saved level index.

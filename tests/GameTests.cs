@@ -151,6 +151,7 @@ public class GameTests
         Assert.True(Find("Level complete particles").GetComponent<ParticleSystem>().isPlaying);
         Run("next", "wait 0.1");
         Assert.Equal("x4", Label("Gate"));
+        Assert.Single(JetSystems.UIManager.onRetryButtonPressed.GetInvocationList());
     }
 
     // Dragged right, one ball reaches the right picker and the border takes the rest; the test fills the final picker.
