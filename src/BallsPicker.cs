@@ -88,7 +88,7 @@ public class BallsPicker : MonoBehaviour
     /// <summary>
     /// Returns the collected count; the level divides it by 50 to get stars.
     /// </summary>
-    public int isStart() 
+    public int GetBallCount()
     {
         return ballCount;
     } 

@@ -159,7 +159,7 @@ public class LevelManager : MonoBehaviour
         if(finalBallsPicker.HasCollectedEnoughBalls())
         {
             // One star per 50 balls, capped at 3: 120 balls gives 2, 160 gives 3.
-            int starsReceived = finalBallsPicker.isStart() / 50 >= 3 ? 3 : finalBallsPicker.isStart() / 50;
+            int starsReceived = finalBallsPicker.GetBallCount() / 50 >= 3 ? 3 : finalBallsPicker.GetBallCount() / 50;
             UIManager.setLevelCompleteDelegate?.Invoke(starsReceived);
         }
         else
