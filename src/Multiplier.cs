@@ -38,8 +38,7 @@ public class Multiplier : MonoBehaviour
         {
             GetComponent<MovingMultiplier>().StopMoving();
         }
-        GameObject objectToDuplicate = other.gameObject;
-        if(ObjectCanBeDuplicated(objectToDuplicate))
+        if(ObjectCanBeDuplicated(other.gameObject))
         {
             DuplicateObject(other.gameObject);
         }
